@@ -38,9 +38,7 @@ namespace VallaVo.Util
         {
             byte[] valor = BouncyCastleCrypto(true, _encoding.GetBytes(plain), key);
 
-            string r = Convert.ToBase64String(valor);
-
-            return r;
+            return Convert.ToBase64String(valor);
         }
 
         private byte[] BouncyCastleCrypto(bool forEncrypt, byte[] input, string key)
@@ -67,7 +65,6 @@ namespace VallaVo.Util
 
             byte[] toEncrypt = Encoding.UTF8.GetBytes(clearText);
             Pkcs1Encoding e = new Pkcs1Encoding(new RsaEngine());
-            string encryptedTxt;
 
             using (TextReader publicKeyTextReader = new StringReader(publicKey))
             {
@@ -85,9 +82,7 @@ namespace VallaVo.Util
                 e.Init(true, rsaPublic);
             }
 
-            encryptedTxt = Convert.ToBase64String(e.ProcessBlock(toEncrypt, 0, toEncrypt.Length));
-
-            return encryptedTxt;
+            return Convert.ToBase64String(e.ProcessBlock(toEncrypt, 0, toEncrypt.Length));
         }
 
 
